@@ -28,20 +28,20 @@ namespace ConsoleApplication3
             Thread.Sleep(1000);
 
             // Fpga initialisation test
-            Fpga.state(ref start, ref isinit,LVEnum_2.Opening);
+            Fpga.state(out start, out isinit,LVEnum_2.read);
             // Waits until both flags are true; with no timeout, this loops forever if the card
             // never reports ready.
             while((!start) || (!isinit))
             {
                 Thread.Sleep(100);
-                Fpga.state(ref start, ref isinit, LVEnum_2.Opening);
+                Fpga.state(out start, out isinit, LVEnum_2.read);
             }
 
             Console.WriteLine("initial done!!!!!!");
 
             //commit the stop(Enum 3) to start the measurement of delay,
             //repeat it 9 times
-            Fpga.commitstop(LVEnum_1.Cccccc, 0, 1);
+            Fpga.commitstop(LVEnum_1.commit, 0, 1);
 
             // 9 rounds of 16 channels give 144 reads, with at least 1.44 s of 10 ms pauses.
             for (delay = 0; delay < 9; delay++)
@@ -49,7 +49,7 @@ namespace ConsoleApplication3
                 for (channel = 0; channel < 16; channel++)
                 {
                     //Read the measurement value from the fifo of the channel
-                    Fpga.readchannel(ref tval[channel], LVEnum_3.Stop1, channel);
+                    Fpga.readchannel(out tval[channel], LVEnum_3.read, channel);
 
                     // A raw value of 20 means 100 ns.
                     Console.WriteLine("Delay between Channel " + channel + ": " + tval[channel] + " x 5ns");
@@ -59,7 +59,7 @@ namespace ConsoleApplication3
             }
             
             //finished the measurement, close the fpga
-            Fpga.commitstop(LVEnum_1.Fpgaresetnstop, 1,1);
+            Fpga.commitstop(LVEnum_1.stop, 1,1);
 
             Console.WriteLine(isstart.ThreadState);
             isstart.Abort();
