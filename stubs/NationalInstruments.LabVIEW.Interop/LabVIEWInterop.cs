@@ -50,8 +50,11 @@ namespace NationalInstruments.LabVIEW.Interop
 		}
 		internal static Dictionary<int, object> Slots(IntPtr dataSpace)
 		{
-			EntryPointDSRec rec = (EntryPointDSRec)Marshal.PtrToStructure(dataSpace, typeof(EntryPointDSRec));
-			return (Dictionary<int, object>)GCHandle.FromIntPtr(rec.Slots).Target;
+			return (Dictionary<int, object>)Table(dataSpace).Target;
+		}
+		internal static GCHandle Table(IntPtr dataSpace)
+		{
+			return GCHandle.FromIntPtr(((EntryPointDSRec)Marshal.PtrToStructure(dataSpace, typeof(EntryPointDSRec))).Slots);
 		}
 	}
 	public class LVRuntime
@@ -81,8 +84,7 @@ namespace NationalInstruments.LabVIEW.Interop
 		}
 		public static int ReleaseEntryPointDataSpaceFunc(int entryPoint, IntPtr client, IntPtr dataSpace)
 		{
-			EntryPointDSRec rec = (EntryPointDSRec)Marshal.PtrToStructure(dataSpace, typeof(EntryPointDSRec));
-			GCHandle.FromIntPtr(rec.Slots).Free();
+			DataMarshal.Table(dataSpace).Free();
 			return 0;
 		}
 		public void throwMissingDependencyException()
