@@ -1,6 +1,6 @@
 // Stand-in for NI's LabVIEW interop assembly (NationalInstruments.LabVIEW.Interop) and the LabVIEW
 // run-time engine: it runs this project's four VIs on a simulated NI 6583 card. It is not NI's code
-// and holds only the members that 001_Test/src/TestMyself.cs calls.
+// and holds only the members that Test/src/TestMyself.cs calls.
 using System;
 using System.Collections.Generic;
 using System.IO;
