@@ -14,7 +14,7 @@ namespace ConsoleApplication3
             bool isinit = false;
             bool start = false;
 
-            int channel, delay;
+            int channel, round;
 
             Thread.CurrentThread.Name = "Primary";
 
@@ -44,7 +44,7 @@ namespace ConsoleApplication3
             Fpga.commitstop(LVEnum_1.commit, 0, 1);
 
             // 9 rounds of 16 channels give 144 reads, with at least 1.44 s of 10 ms pauses.
-            for (delay = 0; delay < 9; delay++)
+            for (round = 0; round < 9; round++)
             {
                 for (channel = 0; channel < 16; channel++)
                 {
